@@ -1,5 +1,4 @@
 using System;
-using ActionSpaceWizard;
 using Entity.Common;
 using Runtime.Shooting;
 using UnityEditor;

@@ -1,6 +1,4 @@
 using System;
-using EzySlice;
-using RSGLoader;
 using UnityEngine;
 using Utility;
 

@@ -1,0 +1,10 @@
+namespace Runtime.Shooting
+{
+    /// <summary>
+    /// The kinds of weapon that WeaponFactory knows.
+    /// </summary>
+    public enum WeaponId
+    {
+        CannonMarkez1
+    }
+}
