@@ -173,6 +173,7 @@ namespace Entity.Player
                     if (weaponCargoHold.CanStore(itemPickupableWeapon.GetDescriptor()))
                     {
                         weaponCargoHold.Store(itemPickupableWeapon.GetDescriptor());
+                        UpdateCargoCapacityText();
                         pickedup = true;
                     }
 

@@ -1,0 +1,63 @@
+// The host's part: it stands in for the Unity editor's scene (Scene.cs builds it) and for the
+// player's keyboard (standard input), and runs the engine's frames.
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Reads lines of `SECONDS [AXIS=VALUE]... [BUTTON]...`, holds those inputs for that long, and after
+/// each line prints what the screen would show.
+/// </summary>
+public static class Program
+{
+    private const double FrameSeconds = 0.02;
+
+    public static void Main()
+    {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        UnityEngine.Random.InitState(1234);
+        var scene = new Scene();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            var words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+            {
+                continue;
+            }
+            Input.Clear();
+            foreach (var word in words.Skip(1))
+            {
+                var pair = word.Split('=');
+                if (pair.Length == 2)
+                {
+                    Input.SetAxis(pair[0].Replace('_', ' '), float.Parse(pair[1]));
+                }
+                else
+                {
+                    Input.SetButton(word, true);
+                }
+            }
+            var frames = (int)Math.Round(double.Parse(words[0]) / FrameSeconds);
+            for (var i = 0; i < frames; i++)
+            {
+                Engine.Step();
+            }
+            Print(scene);
+        }
+    }
+
+    /// <summary>
+    /// The screen: the player and the HUD on one line, the mothership and the AI ships on the next.
+    /// </summary>
+    private static void Print(Scene scene)
+    {
+        Console.WriteLine("t={0:F2} ship {1} hull {2:F0} | cargo {3}/{4} fuel {5} progress {6:F2} laser {7}",
+            Time.time, scene.PlayerShip.transform.position, scene.Hull, scene.CargoUsed.text, scene.CargoTotal.text,
+            scene.Fuel.text, scene.Progress.fillAmount, scene.Laser.enabled ? "on" : "off");
+        var ships = scene.Ships.Select(s => s.name + " " + s.currentState + " " + s.transform.position);
+        Console.WriteLine("  mother {0} | {1} | {2} {3} {4}", scene.Mothership.position, string.Join(" | ", ships),
+            scene.Drone.name, scene.Drone.currentState, scene.Drone.transform.position);
+    }
+}
