@@ -246,7 +246,13 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        public bool enabled { get; set; } = true;
+        [SerializeField] private bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set { m_Enabled = value; }
+        }
     }
 
     /// <summary>

@@ -18,8 +18,8 @@ namespace UnityEngine
     {
         public float mass = 1f;
         public float drag;
-        [SerializeField] private Vector3 m_Velocity;
-        [SerializeField] private Vector3 m_AngularVelocity;
+        private Vector3 m_Velocity;
+        private Vector3 m_AngularVelocity;
         internal Vector3 velocityChange;
         internal Vector3? movePosition;
 
