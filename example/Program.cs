@@ -50,14 +50,18 @@ public static class Program
 
     /// <summary>
     /// The screen: the player and the HUD on one line, the mothership and the AI ships on the next.
+    /// A ship or mothership that has been destroyed compares equal to null and shows as destroyed.
     /// </summary>
     private static void Print(Scene scene)
     {
-        Console.WriteLine("t={0:F2} ship {1} hull {2:F0} | cargo {3}/{4} fuel {5} progress {6:F2} laser {7}",
-            Time.time, scene.PlayerShip.transform.position, scene.Hull, scene.CargoUsed.text, scene.CargoTotal.text,
+        var player = scene.PlayerShip == null ? "destroyed"
+            : string.Format("{0} hull {1:F0}", scene.PlayerShip.transform.position, scene.Hull);
+        Console.WriteLine("t={0:F2} ship {1} | cargo {2}/{3} fuel {4} progress {5:F2} laser {6}",
+            Time.time, player, scene.CargoUsed.text, scene.CargoTotal.text,
             scene.Fuel.text, scene.Progress.fillAmount, scene.Laser.enabled ? "on" : "off");
         var ships = scene.Ships.Select(s => s.name + " " + s.currentState + " " + s.transform.position);
-        Console.WriteLine("  mother {0} | {1} | {2} {3} {4}", scene.Mothership.position, string.Join(" | ", ships),
+        var mother = scene.Mothership == null ? "destroyed" : scene.Mothership.position.ToString();
+        Console.WriteLine("  mother {0} | {1} | {2} {3} {4}", mother, string.Join(" | ", ships),
             scene.Drone.name, scene.Drone.currentState, scene.Drone.transform.position);
     }
 }
