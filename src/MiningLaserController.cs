@@ -112,6 +112,7 @@ public class MiningLaserController : MonoBehaviour
         if (updateMineable && updateMineable == currentMineable)
         {
             currentMineable = previousMineable;
+            previousMineable = null;
         }else if (updateMineable && updateMineable == previousMineable)
         {
             previousMineable = null;

@@ -53,11 +53,11 @@ public class MothershipController : DestroyableEntity, CargoHoldListener, Events
 
     void Update()
     {
-        MoveShip();
     }
 
     private void FixedUpdate()
     {
+        MoveShip();
     }
 
     /// <summary>

@@ -26,7 +26,7 @@ public class AiTests
     }
 
     [Fact]
-    public void Pursue_ClosesOnMovingTarget()
+    public void Pursue_ClosesOnMovingTarget_DestroyedPursuerTakesItsHelper()
     {
         New();
         var prey = Point(V(0, 20), V(5, 0));
@@ -36,6 +36,11 @@ public class AiTests
         pursue.On();
         Run(150);
         Assert.True(Vector3.Distance(pursue.transform.position, prey.position) < 5);
+        var helper = pursue.Target.gameObject;
+        UnityEngine.Object.Destroy(pursue.gameObject);
+        Run(2);
+        Assert.False(helper);
+        Assert.True(prey);
     }
 
     [Fact]

@@ -71,7 +71,7 @@ public class ShipTests
     }
 
     [Fact]
-    public void Jump_InAsteroidRange_MinesOreAndShards_ReleaseStopsLaser()
+    public void Jump_InAsteroidRange_MinesOreAndShards_ReleaseOrLeavingStopsLaser()
     {
         New(3);
         var ship = Ship();
@@ -89,6 +89,14 @@ public class ShipTests
         Input.SetButton("Jump", false);
         Run(1);
         Assert.False(line.enabled || sound.isPlaying || asteroid.IsMining);
+        Asteroid(V(0, -6), 50);
+        Run(1);
+        ship.transform.position = V(0, -5);
+        Run(1);
+        ship.transform.position = V(0, -20);
+        Input.SetButton("Jump", true);
+        Run(2);
+        Assert.False(line.enabled);
     }
 
     [Fact]

@@ -42,6 +42,11 @@ namespace Entity.AI
             Target = new GameObject ().transform;
         }
 
+        void OnDestroy ()
+        {
+            Destroy (Target.gameObject);
+        }
+
         #endregion MonoBehaviour Functions
 
         public override SteeringIntention GetSteeringIntention ()
@@ -140,7 +145,7 @@ namespace Entity.AI
             int index = 0;
 
             for (int i = 0; i < rayDirs.Length; i++) {
-                float magnitude = i == 0 ? mainWhiskerLen : sideWhiskerLen;
+                float magnitude = sideWhiskerLen;
                 magnitude += agent.Velocity.magnitude;
 
                 RaycastHit hit;

@@ -86,7 +86,7 @@ namespace Entity.AI
 
         void OnDestroy ()
         {
-            Destroy (targetAux);
+            Destroy (Target.gameObject);
         }
 
         #endregion MonoBehaviour Functions

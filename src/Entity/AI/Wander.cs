@@ -74,6 +74,11 @@ namespace Entity.AI
             Gizmos.DrawWireSphere (transform.position, wanderRadius);
         }
 
+        void OnDestroy ()
+        {
+            Destroy (Target.gameObject);
+        }
+
         #endregion MonoBehaviour Functions
     }
 }
