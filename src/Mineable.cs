@@ -136,7 +136,7 @@ public class Mineable : MonoBehaviour
         {
             // Each shard scales its prefab size by a random factor between shardScaleMin and
             // shardScaleMax, 1 to 5 by default.
-            GameObject shardOre = (GameObject)Instantiate(asteroidShardPrefab, spawnPosition, new Quaternion());
+            GameObject shardOre = Instantiate(asteroidShardPrefab, spawnPosition, new Quaternion());
             ObjectUtils.SetParentForAsteroids(shardOre);
             Vector3 originalScale = shardOre.transform.localScale;
             float randomScale = UnityEngine.Random.Range(shardScaleMin, shardScaleMax);

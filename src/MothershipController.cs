@@ -71,7 +71,6 @@ public class MothershipController : DestroyableEntity, CargoHoldListener, Events
             var thisRigidbody = this.GetComponent<Rigidbody>();
             Rigidbody targetRigidbody = followTarget.gameObject.GetComponent<Rigidbody>();
 
-            float speed = 1000f;
             Vector3 dir = (tmpTargetMove.transform.position - this.transform.position).normalized;
 
             float finalSpeed = 20;
