@@ -22,7 +22,7 @@ public class MiningLaserController : MonoBehaviour
 
     private LineRenderer miningLaserLine;
     private float nextMineTime;
-    private Vector3 lastMineableHtPoint;
+    private Vector3 lastMineableHitPoint;
     private AudioSource miningLaserSoundFx;
 
     private void Awake()
@@ -46,11 +46,11 @@ public class MiningLaserController : MonoBehaviour
             {
                 nextMineTime = Time.time + 0.1f;
 
-                var nearestedMinePoint = GetNearestMinePoint(currentMineable, transform.position);
-                currentMineable.Mine(1, nearestedMinePoint, transform.position);
-                lastMineableHtPoint = nearestedMinePoint;
+                var nearestMinePoint = GetNearestMinePoint(currentMineable, transform.position);
+                currentMineable.Mine(1, nearestMinePoint, transform.position);
+                lastMineableHitPoint = nearestMinePoint;
             }
-            MineEffects(lastMineableHtPoint);
+            MineEffects(lastMineableHitPoint);
         }
     }
 

@@ -76,7 +76,7 @@ public class MothershipController : DestroyableEntity, CargoHoldListener, Events
             float finalSpeed = 20;
             // The force is scaled by the target's drag so the drag-limited speed is about
             // finalSpeed.
-            var force1 = dir * GetRequiredAcceleraton(finalSpeed, targetRigidbody.drag);
+            var force1 = dir * GetRequiredAcceleration(finalSpeed, targetRigidbody.drag);
             targetRigidbody.AddForce(force1, ForceMode.Acceleration);
             thisRigidbody.MovePosition(new Vector3(followTarget.position.x, 0, followTarget.position.z));
         }
@@ -93,7 +93,7 @@ public class MothershipController : DestroyableEntity, CargoHoldListener, Events
         return aFinalSpeed * r / (1f - r);
     }
 
-    private float GetRequiredAcceleraton(float aFinalSpeed, float aDrag)
+    private float GetRequiredAcceleration(float aFinalSpeed, float aDrag)
     {
         return GetRequiredVelocityChange(aFinalSpeed, aDrag) / Time.fixedDeltaTime;
     }

@@ -10,7 +10,7 @@ namespace Entity.AI
         public float wanderChangeDirectionTime = 1f;
 
         private Vector3 wanderTarget;
-        private float nextWonderChangeTime;
+        private float nextWanderChangeTime;
 
         #region MonoBehaviour Functions
 
@@ -32,7 +32,7 @@ namespace Entity.AI
 
         public override SteeringIntention GetSteeringIntention ()
         {
-            if ((Time.time > nextWonderChangeTime)) {
+            if ((Time.time > nextWanderChangeTime)) {
                 //calculate new Target
                 float JitterTimeSlice = wanderJitter * Time.fixedDeltaTime;
 
@@ -51,11 +51,11 @@ namespace Entity.AI
                 Vector3 targetWorld = transform.position + targetLocal;
 
                 Target.position = targetWorld;
-                // nextWonderChangeTime starts at 0, so the first call picks a target at once; the
+                // nextWanderChangeTime starts at 0, so the first call picks a target at once; the
                 // target then stays fixed until the next change.
-                nextWonderChangeTime = Time.time;
+                nextWanderChangeTime = Time.time;
                 // With wanderChangeDirectionTime 1, the next change comes 0.5 to 5 seconds later.
-                nextWonderChangeTime += wanderChangeDirectionTime * Random.Range (.5f, 5f);
+                nextWanderChangeTime += wanderChangeDirectionTime * Random.Range (.5f, 5f);
             }
 
             return base.GetSteeringIntention ();

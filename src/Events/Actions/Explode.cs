@@ -20,7 +20,7 @@ namespace Events.Actions
         public float baseSplashDamage;
         public float splashDamageInfluence;
         private GameObject detonatorExplosion;
-        private Vector3 explosionMoveToVelocity;
+        private Vector3 explosionMoveToPosition;
         private DetonatorComponent detonatorComponent;
 
         internal override void OnTrigger(object sender, EventArgs e)
@@ -36,9 +36,8 @@ namespace Events.Actions
 
                 detonatorExplosion = Instantiate(explosionPrefab, transform.position, Quaternion.identity);
                 detonatorComponent = detonatorExplosion.GetComponent<DetonatorFireball>();
-                // Despite the name, this is a world point one unit up on every axis; Update eases
-                // the explosion toward it.
-                explosionMoveToVelocity = detonatorExplosion.transform.position + new Vector3(1f, 1f, 1f);
+                // A world point one unit up on every axis; Update eases the explosion toward it.
+                explosionMoveToPosition = detonatorExplosion.transform.position + new Vector3(1f, 1f, 1f);
                 
                 CauseSplashDamage();
 				FireTrigger(this, EventArgs.Empty);
@@ -54,7 +53,7 @@ namespace Events.Actions
         {
             if (wasTriggered && detonatorExplosion && detonatorComponent)
             {
-                detonatorExplosion.transform.position = Vector3.Lerp(detonatorExplosion.transform.position, explosionMoveToVelocity, Time.deltaTime);
+                detonatorExplosion.transform.position = Vector3.Lerp(detonatorExplosion.transform.position, explosionMoveToPosition, Time.deltaTime);
             }
         }
 
